@@ -1,0 +1,129 @@
+// Stand-in for Unity's components and assets (rendering, physics, animation, audio) and inspector attributes.
+// Nothing is rendered, simulated or played: each keeps what the scripts set, for the host to read.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HeaderAttribute : Attribute
+    {
+        public readonly string header;
+
+        public HeaderAttribute(string header)
+        {
+            this.header = header;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HideInInspector : Attribute
+    {
+    }
+
+    public class Texture : Object
+    {
+    }
+
+    public class Texture2D : Texture
+    {
+        readonly Color[] pixels;
+        readonly int width;
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            pixels = new Color[width * height];
+        }
+
+        public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
+        public Color GetPixel(int x, int y) => pixels[y * width + x];
+
+        public void Apply()
+        {
+        }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        public Texture mainTexture;
+        public Vector2 mainTextureOffset;
+
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public float GetFloat(string name) => floats.TryGetValue(name, out float value) ? value : 0f;
+    }
+
+    public class Renderer : Component
+    {
+        public Material material;
+        public bool enabled = true;
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class Collider : Component
+    {
+    }
+
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezeRotationX = 16,
+        FreezeRotationY = 32
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic;
+        public RigidbodyConstraints constraints;
+        bool sleeping;
+
+        /// <summary>The torque added so far, in the body's own axes; a kinematic body takes none.</summary>
+        public Vector3 relativeTorque { get; private set; }
+
+        public void WakeUp() => sleeping = false;
+        public void Sleep() => sleeping = true;
+        public bool IsSleeping() => sleeping;
+
+        public void AddRelativeTorque(float x, float y, float z)
+        {
+            if (!isKinematic)
+            {
+                relativeTorque += new Vector3(x, y, z);
+                sleeping = false;
+            }
+        }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+    }
+
+    public class Animator : Behaviour
+    {
+        public RuntimeAnimatorController runtimeAnimatorController;
+    }
+
+    public class AudioClip : Object
+    {
+    }
+
+    public class AudioSource : Behaviour
+    {
+        /// <summary>Every clip played, in order.</summary>
+        public readonly List<AudioClip> played = new List<AudioClip>();
+
+        public void PlayOneShot(AudioClip clip) => played.Add(clip);
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Image : Behaviour
+    {
+        public float fillAmount = 1f;
+    }
+}
