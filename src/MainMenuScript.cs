@@ -136,6 +136,7 @@ public class MainMenuScript : MonoBehaviour
 			modeLocks [0].SetActive (false);
 		}
 
+		starsCalculate ();
 	}
 
 	public void selectLevel (int clickedLevel)
@@ -159,6 +160,9 @@ public class MainMenuScript : MonoBehaviour
 
 	void updateLevelSelection (int level)
 	{
+		for (int i = 0; i < selectedTextures.Length; i++) {
+			selectedTextures [i].SetActive (i == level);
+		}
 	}
 
 	//ON/OFF Sound And Music Switch
@@ -200,6 +204,10 @@ public class MainMenuScript : MonoBehaviour
 			currentState = MainMenuState.PlayScreen;
 			settingsScreenCanvas.SetActive (false);
 			playScreenCanvas.SetActive (true);
+		} else if (prevState == MainMenuState.LevelSelectionScreen) {
+			currentState = MainMenuState.LevelSelectionScreen;
+			settingsScreenCanvas.SetActive (false);
+			levelScreenCanvas.SetActive (true);
 		}
 	}
 
