@@ -273,6 +273,7 @@ public class FinalDestination : MonoBehaviour
             // nears MidPoint.
             maxDistance = Vector3.Distance(controller.COM.transform.position, MidPoint.position);
             startTimer = true;
+            colliderCount++;
             print(" ------ collision took place ------- ");
         }
     }
