@@ -300,10 +300,9 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now;
-        public static float time => (float)now;
+        internal static int frameCount;
         public static float deltaTime { get; internal set; }
         public static float timeScale = 1f;
-        public static int frameCount { get; internal set; }
     }
 
     public class AsyncOperation : YieldInstruction
