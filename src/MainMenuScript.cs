@@ -293,6 +293,7 @@ public class MainMenuScript : MonoBehaviour
 				} else {
 					soundOnOff [1].SetActive (true);
 				}
+				musicOnOff [1].SetActive (PlayerPrefs.GetInt ("Music") == 1);
 			}
 			break;
 
@@ -417,7 +418,7 @@ public class MainMenuScript : MonoBehaviour
 				}
 
 				currentState = MainMenuState.SettingsScreen;
-				playScreenCanvas.SetActive (false);
+				levelScreenCanvas.SetActive (false);
 				settingsScreenCanvas.SetActive (true);
 				// The status doubles as an index: 0 shows the ON object and 1 shows the OFF one.
 				soundOnOff [soundStatus].SetActive (true);
@@ -495,8 +496,9 @@ public class MainMenuScript : MonoBehaviour
 			PlayerPrefs.SetInt ("Cash", PlayerPrefs.GetInt ("Cash"));
 			soundStatus = 0;
 		} else {
-			soundStatus = PlayerPrefs.GetInt ("Sound");
+			soundStatus = 1 - PlayerPrefs.GetInt ("Sound");
 		}
+		musicStatus = PlayerPrefs.GetInt ("Music");
 
 		if (PlayerPrefs.GetInt ("Sound") == 1) {
 			AudioListener.volume = 1f;

@@ -58,7 +58,6 @@ public class MenuTests : TestBase
 	{
 		MainMenuScript menu = openMenu();
 		menu.playScreenOptions(2);
-		Assert.True(menu.settingsScreenCanvas.activeSelf && !menu.playScreenCanvas.activeSelf);
 		menu.switchSoundStatus();
 		menu.switchMusicStatus();
 		Assert.Equal(new[] { 0, 1 }, new[] { PlayerPrefs.GetInt("Sound"), PlayerPrefs.GetInt("Music") });
@@ -80,6 +79,15 @@ public class MenuTests : TestBase
 		Assert.Equal(new[] { 1, 0 }, new[] { PlayerPrefs.GetInt("Sound"), PlayerPrefs.GetInt("Music") });
 		Assert.False(menu.soundOnOff[1].activeSelf || menu.musicOnOff[1].activeSelf);
 		Assert.Equal(1f, AudioListener.volume);
+
+		// A later start, with sound on and music off saved, from the play screen and then the level screen.
+		PlayerPrefs.SetInt("Music", 1);
+		foreach (Action<MainMenuScript> openSettings in new Action<MainMenuScript>[] { m => m.playScreenOptions(2), m => { m.playScreenOptions(9); m.levelScreenOption(2); } })
+		{
+			menu = openMenu();
+			openSettings(menu);
+			Assert.Equal(new[] { false, true, true, false, false }, new[] { menu.soundOnOff[1].activeSelf, menu.musicOnOff[1].activeSelf, menu.settingsScreenCanvas.activeSelf, menu.playScreenCanvas.activeSelf, menu.levelScreenCanvas.activeSelf });
+		}
 	}
 
 	[Fact]
