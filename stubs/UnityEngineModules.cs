@@ -46,15 +46,43 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
+        /// <summary>The renderer that this copy was made for through Renderer.material, if any.</summary>
+        internal Renderer owner;
 
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float value) ? value : 0f;
+
+        /// <summary>A copy for one renderer that holds its own values, floats included.</summary>
+        internal Material copyFor(Renderer renderer)
+        {
+            Material copy = new Material { name = name, mainTexture = mainTexture, mainTextureOffset = mainTextureOffset, owner = renderer };
+            foreach (KeyValuePair<string, float> pair in floats)
+            {
+                copy.floats[pair.Key] = pair.Value;
+            }
+            return copy;
+        }
     }
 
     public class Renderer : Component
     {
-        public Material material;
+        /// <summary>What the renderer draws with, as the scene assigns it. Other renderers may share it.</summary>
+        public Material sharedMaterial;
         public bool enabled = true;
+
+        /// <summary>Reading gives the renderer its own copy of what it draws with, and it draws with that copy from then on.</summary>
+        public Material material
+        {
+            get
+            {
+                if (sharedMaterial != null && sharedMaterial.owner != this)
+                {
+                    sharedMaterial = sharedMaterial.copyFor(this);
+                }
+                return sharedMaterial;
+            }
+            set => sharedMaterial = value;
+        }
     }
 
     public class MeshRenderer : Renderer

@@ -58,7 +58,7 @@ public class VehicleTests : TestBase
 		Renderer body = digger.excavatorBody.GetComponent<Renderer>();
 		Material own = body.material;
 		digger.startRotating(1);
-		Assert.Same(digger.toBeChangeWith, body.material);
+		Assert.Same(digger.toBeChangeWith, body.sharedMaterial);
 		Assert.Same(own.mainTexture, digger.toBeChangeWith.mainTexture);
 		Assert.Equal(0.002f, digger.toBeChangeWith.GetFloat("_Outline"));
 		for (int press = 0; press < 2; press++)
@@ -69,16 +69,18 @@ public class VehicleTests : TestBase
 		excavatorControllerScript.excavatorButtonEventPublisher -= count;
 		Assert.Equal(1, released);
 		digger.stopRotating();
-		Assert.Same(own, body.material);
+		Assert.Same(own, body.sharedMaterial);
 
 		RCC_CarControllerV3 car = digger.GetComponent<RCC_CarControllerV3>();
+		Renderer track = digger.excavatorTrack.GetComponent<Renderer>();
+		Material shared = track.sharedMaterial = digger.excavatorArm.GetComponent<Renderer>().sharedMaterial;
 		car.speed = 3f;
 		EngineHost.Frame();
-		Renderer track = digger.excavatorTrack.GetComponent<Renderer>();
 		Assert.Equal(-0.01f, track.material.mainTextureOffset.y, 4);
 		car.direction = -1;
 		EngineHost.Run(0.04f);
 		Assert.Equal(0.01f, track.material.mainTextureOffset.y, 4);
+		Assert.Equal(0f, shared.mainTextureOffset.y);
 
 		car.gasInput = 1f;
 		EngineHost.Run(5f);
