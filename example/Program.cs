@@ -40,6 +40,7 @@ public static class Program
 
         vehiclesFuntionalityControllerScript vehicles = Scenes.vehicles;
         vehiclesFuntionalityControllerScript.wheelBarrowFunctionality w = vehicles.wheelBarrowFunctionalityObjects;
+        Func<int> pilesOnGround = () => Array.FindAll(w.crushPileOnGround, pile => pile.activeSelf).Length;
         vehicles.vehicleInExpectedArea(new[] { 2, 1 });
         Console.WriteLine("Wheelbarrow in the unload zone: empty button shown: " + w.wheelBarrowMakeEmptyButton.activeSelf);
 
@@ -51,15 +52,15 @@ public static class Program
 
         vehicles.wheelBarrowStartOperation();
         Console.WriteLine("Empty pressed: player frozen: " + game.playerRef.GetComponent<Rigidbody>().isKinematic + ", controls shown: " + game.controls[7].activeSelf
-            + ", piles on the ground: " + Array.FindAll(w.crushPileOnGround, pile => pile.activeSelf).Length);
+            + ", piles on the ground: " + pilesOnGround());
         EngineHost.Run(2.1f);
-        Console.WriteLine("After 2 s: piles on the ground: " + Array.FindAll(w.crushPileOnGround, pile => pile.activeSelf).Length);
+        Console.WriteLine("After 2 s: piles on the ground: " + pilesOnGround());
         while (!w.canCallWheelBarrowEmptyAgain)
         {
             EngineHost.Frame();
         }
         EngineHost.Frame();
-        Console.WriteLine("Emptied: piles on the ground: " + Array.FindAll(w.crushPileOnGround, pile => pile.activeSelf).Length
+        Console.WriteLine("Emptied: piles on the ground: " + pilesOnGround()
             + ", tasks left: " + Array.FindAll(game.infoPanelObjects.gameIncompleteImages, image => image.activeSelf).Length
             + ", info panel shown: " + game.infoPanelObjects.infoPanel.activeSelf);
         Console.WriteLine("In control: " + game.playerRef.name + ", mixer cut scene playing: " + w.mixerCutscene.isPlaying
