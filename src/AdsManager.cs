@@ -112,7 +112,7 @@ public class AdsManager : Singleton<AdsManager>
     public bool ShowUnityRewardVideo()
     {
         // Check if UnityAds ready before calling Show method:
-        if (Advertisement.IsReady())
+        if (Advertisement.IsReady("rewardedVideo"))
         {
             Advertisement.Show("rewardedVideo", new ShowOptions()
             {

@@ -162,6 +162,7 @@ public class FadeInFadeOutForLevels : MonoBehaviour
 		// Stops every pending Invoke, so a skip is not followed by a later fade to black or a
 		// repeated restore.
 		CancelInvoke ();
+		orbitCamera.SetActive(false);
 
 		fade = false;
 	}

@@ -74,10 +74,10 @@ public class dumpTruckControllerScript : MonoBehaviour
 
     IEnumerator platformRotateUp()
     {
-        while(truckPlatform.transform.eulerAngles.x > -44 && activateRotateUp)
+        while(Mathf.DeltaAngle(0, truckPlatform.transform.eulerAngles.x) > -44 && activateRotateUp)
         {
             // Each frame covers a fraction of the remaining gap. At 60 fps t is about 0.0083, so
-            // motion slows as it nears -48 degrees.
+            // motion slows toward -48 degrees until the loop ends at -44.
             truckPlatform.transform.localRotation = Quaternion.Lerp(truckPlatform.transform.localRotation, Quaternion.Euler(-48, 0, 0), Time.deltaTime * 0.5f);
             truckPlatformDoor.transform.localRotation = Quaternion.Lerp(truckPlatformDoor.transform.localRotation, Quaternion.Euler(90, 0, 0), Time.deltaTime * 0.5f);
             yield return null;
@@ -86,8 +86,8 @@ public class dumpTruckControllerScript : MonoBehaviour
 
     IEnumerator platformRotateDown()
     {
-        // Ends as soon as rotateUp sets activateRotateUp again.
-        while(truckPlatform.transform.eulerAngles.x-360 < 1 && !activateRotateUp)
+        // Ends within a degree of rest, or as soon as rotateUp sets activateRotateUp again.
+        while(Mathf.DeltaAngle(0, truckPlatform.transform.eulerAngles.x) < -1 && !activateRotateUp)
         {
             truckPlatform.transform.localRotation = Quaternion.Lerp(truckPlatform.transform.localRotation, Quaternion.Euler(0, 0, 0), Time.deltaTime * 0.5f);
             truckPlatformDoor.transform.localRotation = Quaternion.Lerp(truckPlatformDoor.transform.localRotation, Quaternion.Euler(0, 0, 0), Time.deltaTime * 0.5f);

@@ -41,9 +41,11 @@ public class excavatorCrushOperation : MonoBehaviour
     {
 
 
-        // Recorded from any collider that enters, before the checks below. OnTriggerStay measures
-        // the bucket turn from this angle.
-        initialRotation.x = other.transform.localEulerAngles.x;
+        // Recorded when the bucket enters. OnTriggerStay measures the bucket turn from this angle.
+        if (other.gameObject.CompareTag("excavatorBucket"))
+        {
+            initialRotation.x = other.transform.localEulerAngles.x;
+        }
 
         // With no child there is nothing to grow, so the hit is ignored.
         if (this.transform.childCount == 0)
@@ -99,9 +101,9 @@ public class excavatorCrushOperation : MonoBehaviour
             if (vehiclesFuntionalityControllerScript.excavatorFunctionality.bucketIsFull == false)
             {
                 dynamicRotation.x = other.transform.localEulerAngles.x;
-                // The bucket must turn more than 60 degrees from the entry angle. Raw angles wrap,
-                // so going from 350 to 10 counts as 340.
-                if (Mathf.Abs(dynamicRotation.x - initialRotation.x) > 60)
+                // The bucket must turn more than 60 degrees from the entry angle, measured the short
+                // way round, so going from 350 to 10 counts as 20.
+                if (Mathf.Abs(Mathf.DeltaAngle(initialRotation.x, dynamicRotation.x)) > 60)
                 {
                     triggerCount += 1;
                     vehiclesFuntionalityInstance.excavatorFunctionalityObjects.excavatorParticleSystem.SetActive(true);

@@ -126,6 +126,10 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 	{
 		// Clears the ad pause flag on each load; the last wheelbarrow objective may set it to 1.
 		PlayerPrefs.SetInt("adss_pause", 0);
+		// The shared excavator state is cleared too, so a load or crush hits left from an earlier play
+		// do not carry into this one.
+		excavatorFunctionality.bucketIsFull = false;
+		excavatorCrushOperation.pilesCollisionCount = 0;
 		gameManager = Object.FindObjectOfType<GameControllerScript>();
 	}
 
@@ -218,7 +222,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 	private IEnumerator wheelBarrowMakeItEmpty()
 	{
 		// Needs two unused ground piles. With 4 piles, emptyings at 0 and 2 pass (1 < 4, 3 < 4),
-		// but at 4 nothing happens.
+		// but at 4 no pile drops.
 		if (wheelBarrowFunctionalityObjects.numberOfTimesEmptied + 1 < wheelBarrowFunctionalityObjects.crushPileOnGround.Length)
 		{
 			wheelBarrowFunctionalityObjects.wheelBarrowParticleSystem.SetActive(true);
@@ -298,11 +302,11 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 				wheelBarrowFunctionalityObjects.canCallWheelBarrowEmptyAgain = true;
 				objectiveNumber++;
 			}
-			// Undoes the freeze applied in wheelBarrowStartOperation.
-			gameManager.controls[7].SetActive(value: true);
-			gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = false;
 		}
 		yield return null;
+		// Undoes the freeze applied in wheelBarrowStartOperation, also when no pile was left to drop.
+		gameManager.controls[7].SetActive(value: true);
+		gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = false;
 	}
 
 	private IEnumerator wheelBarrowChasisRotation()
@@ -350,6 +354,9 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 			StopCoroutine("platformRotateUp");
 			StartCoroutine("platformRotateDown");
 			StopCoroutine("dumperTruckEmpty");
+			dumperTruckFuntionalityObjects.dumperTruckParticleSystem.SetActive(false);
+			gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = false;
+			gameManager.controls[7].SetActive(value: true);
 		}
 	}
 

@@ -25,6 +25,8 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady() => ready;
 
+        public static bool IsReady(string placementId) => ready;
+
         public static void Show(string placementId, ShowOptions showOptions)
         {
             shown.Add(placementId);

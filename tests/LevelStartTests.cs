@@ -49,7 +49,7 @@ public class LevelStartTests : TestBase
 		fade.SkipCutScene();
 		Assert.True(fade.level_DataOffForCutScene[0].activeSelf);
 		EngineHost.Run(8f);
-		Assert.False(fade.fade || fade.cutSceneData.activeSelf);
+		Assert.False(fade.fade || fade.cutSceneData.activeSelf || fade.orbitCamera.activeSelf);
 		Assert.Equal(0f, fade.alph);
 	}
 

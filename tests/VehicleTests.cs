@@ -149,9 +149,9 @@ public class VehicleTests : TestBase
 		Assert.Equal(2, raised);
 	}
 
-	static void scoop()
+	static void scoop(float angle = 70f)
 	{
-		digger.excavatorBucket.transform.localEulerAngles = new Vector3(70f, 0f, 0f);
+		digger.excavatorBucket.transform.localEulerAngles = new Vector3(angle, 0f, 0f);
 		trigger(pile, digger.excavatorBucket, "OnTriggerStay");
 	}
 
@@ -166,7 +166,12 @@ public class VehicleTests : TestBase
 	public void scoopedPilesFillTheCrusher()
 	{
 		excavatorLevel();
+		trigger(crusher, collider("excavatorCrushPile"));
+		scoop();
+		excavatorLevel();
 		trigger(pile, digger.excavatorBucket);
+		scoop(-5f);
+		Assert.False(excavatorObjects.crushPileExcavatorBucket.activeSelf);
 		scoop();
 		Assert.True(excavatorObjects.crushPileExcavatorBucket.activeSelf && excavatorObjects.excavatorParticleSystem.activeSelf);
 		Assert.Equal(0.9f, pile.transform.localScale.x, 4);
@@ -177,7 +182,7 @@ public class VehicleTests : TestBase
 		Assert.False(excavatorObjects.crushPileExcavatorBucket.activeSelf);
 		trigger(crusher, dropped);
 		EngineHost.Frame();
-		Assert.True(dropped == null);
+		Assert.True(dropped == null && !vehicles.toActivateObjective[0].activeSelf);
 		Assert.Equal(0.5f, crusher.progressBar[0].fillAmount);
 		Assert.InRange(crusher.transform.GetChild(0).localScale.x, 1.2f, 1.4f);
 
@@ -334,5 +339,8 @@ public class VehicleTests : TestBase
 		Assert.Equal(2, w.numberOfTimesEmptied);
 		Assert.True(next.activeSelf && !done.activeSelf && !done.GetComponent<bl_MiniMapItem>().enabled);
 		Assert.Equal("WheelBarrow", Scenes.game.playerRef.name);
+		vehicles.wheelBarrowStartOperation();
+		EngineHost.Frame();
+		Assert.True(Scenes.game.controls[7].activeSelf && !Scenes.game.playerRef.GetComponent<Rigidbody>().isKinematic);
 	}
 }
