@@ -130,7 +130,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 		// do not carry into this one.
 		excavatorFunctionality.bucketIsFull = false;
 		excavatorCrushOperation.pilesCollisionCount = 0;
-		gameManager = Object.FindObjectOfType<GameControllerScript>();
+		gameManager = FindObjectOfType<GameControllerScript>();
 	}
 
 	private void Awake()
@@ -141,7 +141,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 		wheelBarrowFinalController.wheelBarrowButtonPublisher += wheelBarrowRotationStatus;
 		dumpTruckControllerScript.dumperTruckFuntionalityScriptEventPublisher += dumperTruckRotationStatus;
 		excavatorControllerScript.excavatorBucketControllerEventPublisher += excavatorBucketRotationReady;
-		gameManager = Object.FindObjectOfType<GameControllerScript>();
+		gameManager = FindObjectOfType<GameControllerScript>();
 		eventSubcribed = true;
 	}
 
@@ -258,8 +258,8 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 			yield return new WaitForSeconds(2f);
 			wheelBarrowFunctionalityObjects.wheelBarrowParticleSystem.SetActive(false);
 			wheelBarrowFunctionalityObjects.numberOfTimesEmptied += 2;
-			Object.FindObjectOfType<GameControllerScript>().updateInfoPanel();
-			Object.FindObjectOfType<GameControllerScript>().infoPanelActivationObjectiveComplete();
+			FindObjectOfType<GameControllerScript>().updateInfoPanel();
+			FindObjectOfType<GameControllerScript>().infoPanelActivationObjectiveComplete();
 			if (wheelBarrowFunctionalityObjects.useDifferentObjectives)
 			{
 				print(" ----------- over here ----------- ");
@@ -273,7 +273,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 				}
 				else
 				{
-					Object.FindObjectOfType<GameControllerScript>().changingPlayer();
+					FindObjectOfType<GameControllerScript>().changingPlayer();
 					if (wheelBarrowFunctionalityObjects.toChangePosition)
 					{
 						wheelBarrowFunctionalityObjects.wheelBarrowPlayer.transform.position = wheelBarrowFunctionalityObjects.toChangePositionWith.position;
@@ -305,7 +305,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 		}
 		yield return null;
 		// Undoes the freeze applied in wheelBarrowStartOperation, also when no pile was left to drop.
-		gameManager.controls[7].SetActive(value: true);
+		gameManager.controls[7].SetActive(true);
 		gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = false;
 	}
 
@@ -331,7 +331,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 			wheelBarrowFunctionalityObjects.canCallWheelBarrowEmptyAgain = false;
 			gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = true;
 			gameManager.playerRef.GetComponent<RCC_CarControllerV3>().speed = 0f;
-			gameManager.controls[7].SetActive(value: false);
+			gameManager.controls[7].SetActive(false);
 			wheelBarrowFunctionalityObjects.wheelBarrowMakeEmptyButton.SetActive(false);
 		}
 	}
@@ -346,7 +346,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 			StartCoroutine("dumperTruckEmpty");
 			gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = true;
 			gameManager.playerRef.GetComponent<RCC_CarControllerV3>().speed = 0f;
-			gameManager.controls[7].SetActive(value: false);
+			gameManager.controls[7].SetActive(false);
 		}
 		else
 		{
@@ -356,7 +356,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 			StopCoroutine("dumperTruckEmpty");
 			dumperTruckFuntionalityObjects.dumperTruckParticleSystem.SetActive(false);
 			gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = false;
-			gameManager.controls[7].SetActive(value: true);
+			gameManager.controls[7].SetActive(true);
 		}
 	}
 
@@ -425,7 +425,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 			gameManager.infoPanelActivationObjectiveComplete();
 		}
 		gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = false;
-		gameManager.controls[7].SetActive(value: true);
+		gameManager.controls[7].SetActive(true);
 		yield return null;
 	}
 
@@ -435,7 +435,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 		StartCoroutine(dumperTruckEmpty());
 		gameManager.playerRef.GetComponent<Rigidbody>().isKinematic = true;
 		gameManager.playerRef.GetComponent<RCC_CarControllerV3>().speed = 0f;
-		gameManager.controls[7].SetActive(value: false);
+		gameManager.controls[7].SetActive(false);
 	}
 
 	public void excavatorBucketRotationReady()
@@ -443,7 +443,7 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 		// Acts only while the bucket shows a load; the spawned pile replaces it.
 		if (excavatorFunctionalityObjects.crushPileExcavatorBucket.activeSelf)
 		{
-			Object.Instantiate(excavatorFunctionalityObjects.crushPileToInstantiate, excavatorFunctionalityObjects.crushPileInstantiationPoint.position, excavatorFunctionalityObjects.crushPileInstantiationPoint.rotation);
+			Instantiate(excavatorFunctionalityObjects.crushPileToInstantiate, excavatorFunctionalityObjects.crushPileInstantiationPoint.position, excavatorFunctionalityObjects.crushPileInstantiationPoint.rotation);
 			excavatorFunctionalityObjects.crushPileExcavatorBucket.SetActive(false);
 			excavatorFunctionality.bucketIsFull = false;
 		}
@@ -483,6 +483,6 @@ public class vehiclesFuntionalityControllerScript : MonoBehaviour
 	public void GetGameManagerLater()
 	{
 		// Refreshes the reference that every freeze and unfreeze above relies on.
-		gameManager = Object.FindObjectOfType<GameControllerScript>();
+		gameManager = FindObjectOfType<GameControllerScript>();
 	}
 }
