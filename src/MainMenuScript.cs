@@ -171,13 +171,13 @@ public class MainMenuScript : MonoBehaviour
 		// Sound 1 means on. soundStatus uses the ON/OFF indices, so 1 picks the "off" object.
 		if (PlayerPrefs.GetInt ("Sound") == 1) {
 			PlayerPrefs.SetInt ("Sound", 0);
-			soundStatus = 1;
-			soundOnOff [1].SetActive (true);
+			soundStatus = OFF;
+			soundOnOff [OFF].SetActive (true);
 			AudioListener.volume = 0f;
 		} else {
 			PlayerPrefs.SetInt ("Sound", 1);
-			soundStatus = 0;
-			soundOnOff [1].SetActive (false);
+			soundStatus = ON;
+			soundOnOff [OFF].SetActive (false);
 			AudioListener.volume = 1f;
 		}
 	}
@@ -188,12 +188,12 @@ public class MainMenuScript : MonoBehaviour
 		// on.
 		if (PlayerPrefs.GetInt ("Music") == 0) {
 			PlayerPrefs.SetInt ("Music", 1);
-			musicStatus = 1;
-			musicOnOff [1].SetActive (true);
+			musicStatus = OFF;
+			musicOnOff [OFF].SetActive (true);
 		} else {
 			PlayerPrefs.SetInt ("Music", 0);
-			musicStatus = 0;
-			musicOnOff [1].SetActive (false);
+			musicStatus = ON;
+			musicOnOff [OFF].SetActive (false);
 		}
 	}
 
@@ -289,11 +289,11 @@ public class MainMenuScript : MonoBehaviour
 				playScreenCanvas.SetActive (false);
 				settingsScreenCanvas.SetActive (true);
 				if (PlayerPrefs.GetInt ("Sound") == 1) {
-					soundOnOff [1].SetActive (false);
+					soundOnOff [OFF].SetActive (false);
 				} else {
-					soundOnOff [1].SetActive (true);
+					soundOnOff [OFF].SetActive (true);
 				}
-				musicOnOff [1].SetActive (PlayerPrefs.GetInt ("Music") == 1);
+				musicOnOff [OFF].SetActive (PlayerPrefs.GetInt ("Music") == 1);
 			}
 			break;
 
@@ -494,7 +494,7 @@ public class MainMenuScript : MonoBehaviour
 				PlayerPrefs.SetInt ("LevelsCleared", PlayerPrefs.GetInt ("LevelsCleared"));
 			}
 			PlayerPrefs.SetInt ("Cash", PlayerPrefs.GetInt ("Cash"));
-			soundStatus = 0;
+			soundStatus = ON;
 		} else {
 			soundStatus = 1 - PlayerPrefs.GetInt ("Sound");
 		}
