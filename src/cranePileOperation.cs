@@ -83,7 +83,7 @@ public class cranePileOperation : MonoBehaviour {
             }
 
             toActivateObject.SetActive(true);
-            toDeactivateObject.gameObject.SetActive(false);
+            toDeactivateObject.SetActive(false);
 
             if(parkingObjectiveToBeActivated != null)
             {

@@ -89,8 +89,8 @@ public class dumpTruckControllerScript : MonoBehaviour
         // Ends within a degree of rest, or as soon as rotateUp sets activateRotateUp again.
         while(Mathf.DeltaAngle(0, truckPlatform.transform.eulerAngles.x) < -1 && !activateRotateUp)
         {
-            truckPlatform.transform.localRotation = Quaternion.Lerp(truckPlatform.transform.localRotation, Quaternion.Euler(0, 0, 0), Time.deltaTime * 0.5f);
-            truckPlatformDoor.transform.localRotation = Quaternion.Lerp(truckPlatformDoor.transform.localRotation, Quaternion.Euler(0, 0, 0), Time.deltaTime * 0.5f);
+            truckPlatform.transform.localRotation = Quaternion.Lerp(truckPlatform.transform.localRotation, Quaternion.identity, Time.deltaTime * 0.5f);
+            truckPlatformDoor.transform.localRotation = Quaternion.Lerp(truckPlatformDoor.transform.localRotation, Quaternion.identity, Time.deltaTime * 0.5f);
             yield return null;
         }
     }

@@ -68,7 +68,7 @@ public class excavatorCrushOperation : MonoBehaviour
             if (collisionCount >= totalNumberOfCollisionCounts)
             {
                 // Completion sets a fixed 1.2 scale, replacing the random growth.
-                this.transform.GetChild(0).transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+                this.transform.GetChild(0).localScale = new Vector3(1.2f, 1.2f, 1.2f);
 
                 Destroy(other.gameObject);
 
@@ -79,7 +79,7 @@ public class excavatorCrushOperation : MonoBehaviour
             else
             {
                 // Each hit adds 0.2 to 0.4 to x and y, each chosen separately, and sets z to 1.
-                this.transform.GetChild(0).transform.localScale = new Vector3(this.transform.GetChild(0).localScale.x + Random.Range(0.2f, 0.4f), this.transform.GetChild(0).localScale.y + Random.Range(0.2f, 0.4f), 1);
+                this.transform.GetChild(0).localScale = new Vector3(this.transform.GetChild(0).localScale.x + Random.Range(0.2f, 0.4f), this.transform.GetChild(0).localScale.y + Random.Range(0.2f, 0.4f), 1);
 
                 Destroy(other.gameObject);
             }
@@ -113,7 +113,7 @@ public class excavatorCrushOperation : MonoBehaviour
                     // 0.1.
                     if (triggerCount == 3)
                     {
-                        this.transform.localScale = new Vector3(0, 0, 0);
+                        this.transform.localScale = Vector3.zero;
                         this.gameObject.SetActive(false);
                     }
                     else
