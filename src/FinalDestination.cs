@@ -255,10 +255,9 @@ public class FinalDestination : MonoBehaviour
     /// </summary>
     public void parkingBarFill()
     {
-        float tempDistace = Vector3.Distance(controller.COM.transform.position, MidPoint.position);
         // maxDistance 10, current distance 4, minimumDistance 1 and fill_value 0.2 give ((10 - 4 +
         // 1) / 10) * 0.2 = 0.14.
-        parkingFill.fillAmount = (((maxDistance - tempDistace + (minimumDistance)) / maxDistance) * fill_value);
+        parkingFill.fillAmount = (maxDistance - Vector3.Distance(controller.COM.transform.position, MidPoint.position) + minimumDistance) / maxDistance * fill_value;
 
         print(" ------ in parkingBarFill function ----- ");
 
@@ -266,7 +265,7 @@ public class FinalDestination : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.tag == (desiredTag))
+        if (other.gameObject.tag == desiredTag)
         {
             controller = other.gameObject.GetComponentInParent<RCC_CarControllerV3>();
             // The distance at entry becomes the baseline for the fill, so the bar grows as the car
@@ -280,7 +279,7 @@ public class FinalDestination : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.gameObject.tag == (desiredTag))
+        if (other.gameObject.tag == desiredTag)
         {
             // Leaving resets the hold timer, so the stop time must be continuous inside the
             // trigger.
