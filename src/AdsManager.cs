@@ -15,17 +15,17 @@ public class AdsManager : Singleton<AdsManager>
     /// <summary>
     /// A false result, meaning no ad was ready, is ignored, so the request is dropped.
     /// </summary>
-    private void showAds(AdsManager.AdCompany gamePlayAd)
+    private void showAds(AdCompany gamePlayAd)
     {
         switch (gamePlayAd)
         {
-            case AdsManager.AdCompany.UnityVideo:
+            case AdCompany.UnityVideo:
 
                 if (!ShowUnityADS())
                 {
                 }
                 break;
-            case AdsManager.AdCompany.UnityRewardVideo:
+            case AdCompany.UnityRewardVideo:
                 if (!ShowUnityRewardVideo())
                 {
                 }
